@@ -1,0 +1,20 @@
+using UnityEngine;
+
+using Object = UnityEngine.Object;
+using System;
+public class MainMenuManager : MonoBehaviour
+{
+	public static bool isSoundOn = true;
+	static bool isFirstTime = true;
+	void Awake()
+	{
+		// This static flag survives scene reloads, so the persistent singletons are spawned once
+		// per application run.
+		if(isFirstTime)
+		{
+			Object sm = Object.Instantiate(Resources.Load("PersistentSingletons"));
+			DontDestroyOnLoad(sm);
+			isFirstTime = false;
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class RotateSample : MonoBehaviour {
+
+    public string toFind1 = "my";
+    public string toFind2 = "is";
+    void Start()
+    {
+        /// sample string to extract content before toFind2
+        string contentScreenTemp = "/storage/emulated/0/Android/data/com.abc.abc/files/screen_1080x1920_2017-05-25_12-09-41.png";
+        int startIndex = 0;
+        // IndexOf returns -1 when toFind2 is absent, making Substring throw
+        // ArgumentOutOfRangeException.
+        int endIndex = contentScreenTemp.IndexOf(toFind2, startIndex);
+
+        // The match itself is excluded.
+        string y = contentScreenTemp.Substring(startIndex, (endIndex - startIndex));
+        Debug.LogError(y + "DCIM/Camera/");
+    }
+}
