@@ -29,7 +29,7 @@ namespace UnityEngine
 		static T Copy<T>(T original, Vector3? position, Quaternion rotation) where T : Object
 		{
 			var map = new Dictionary<Object, Object>();
-			GameObject root = (Object)original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject root = (GameObject)(Object)original;
 			GameObject copy = Copy(root, null, map);
 			copy.name = root.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component).ToList())
@@ -514,10 +514,7 @@ namespace UnityEngine.SceneManagement
 		{
 			if (mode == LoadSceneMode.Single)
 			{
-				foreach (GameObject go in Engine.objects.Where(g => g.scene != null && !g.kept && g.transform.parent is null).ToList())
-				{
-					Object.Destroy(go);
-				}
+				DestroyRoots(g => g.scene != null && !g.kept);
 				loaded.Clear();
 				active = sceneName;
 			}
@@ -531,12 +528,17 @@ namespace UnityEngine.SceneManagement
 
 		public static AsyncOperation UnloadSceneAsync(string sceneName)
 		{
-			foreach (GameObject go in Engine.objects.Where(g => g.scene == sceneName && g.transform.parent is null).ToList())
+			DestroyRoots(g => g.scene == sceneName);
+			loaded.Remove(sceneName);
+			return new AsyncOperation();
+		}
+
+		static void DestroyRoots(Func<GameObject, bool> which)
+		{
+			foreach (GameObject go in Engine.objects.Where(g => g.transform.parent is null && which(g)).ToList())
 			{
 				Object.Destroy(go);
 			}
-			loaded.Remove(sceneName);
-			return new AsyncOperation();
 		}
 
 		public static Scene GetSceneByName(string name) => new Scene { name = name };

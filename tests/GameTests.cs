@@ -113,12 +113,13 @@ public class GameTests
 	{
 		UI_SelectableCar[] entries = OpenStore();
 		UI_Store store = (UI_Store)ui.panels[PANEL.STORE];
-		entries[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		UnityEngine.UI.Button truck = entries[1].GetComponent<UnityEngine.UI.Button>();
+		truck.onClick.Invoke();
 		Assert.Equal("Not Enough Coins", store.popupText.text);
 		Assert.True(store.popupText.gameObject.activeSelf && sound.popup.isPlaying);
 		PlayerPrefs.SetInt("TotalCash", 250);
-		entries[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		entries[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		truck.onClick.Invoke();
+		truck.onClick.Invoke();
 		Assert.Equal(150, PlayerPrefs.GetInt("TotalCash"));
 		Assert.Same(Scenes.pricedCar, game.actualCarToBeInstantiated);
 		Assert.Equal("Truck(Clone)", Play().gameObject.name);
