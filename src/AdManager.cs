@@ -144,9 +144,12 @@ public class AdManager : Singleton<AdManager>
 
         Debug.LogError("***AdTapsy showed rewarded ad***");
         // Cash and the sound are granted whether or not a callback was set, and only after the
-        // callback has already been told true.
+        // callback has already been told true. During a run the cash setter plays the sound.
         GameManager.Instance.playerCash += amount;
-        SoundManager.Instance.OnCollectedCash();
+        if (!GameManager.Instance.isGameStarted)
+        {
+            SoundManager.Instance.OnCollectedCash();
+        }
     }
 
     /// <summary>

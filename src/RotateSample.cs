@@ -9,9 +9,9 @@ public class RotateSample : MonoBehaviour {
         /// sample string to extract content before toFind2
         string contentScreenTemp = "/storage/emulated/0/Android/data/com.abc.abc/files/screen_1080x1920_2017-05-25_12-09-41.png";
         int startIndex = 0;
-        // IndexOf returns -1 when toFind2 is absent, making Substring throw
-        // ArgumentOutOfRangeException.
+        // When toFind2 is absent, the whole path is kept.
         int endIndex = contentScreenTemp.IndexOf(toFind2, startIndex);
+        if (endIndex < 0) endIndex = contentScreenTemp.Length;
 
         // The match itself is excluded.
         string y = contentScreenTemp.Substring(startIndex, (endIndex - startIndex));

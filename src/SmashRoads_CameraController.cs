@@ -11,16 +11,19 @@ public class SmashRoads_CameraController : MonoBehaviour
 		// The size at Start is the size the camera returns to after the end-of-run zoom.
 		cameraStartingOrthographicSize = myCamera.orthographicSize;
 		SmashRoadsEvents.OnCarHit += OnCarHit;
-		SmashRoadsEvents.OnGameStateChanged += (sender, e) => {
-			if(e.gameStateSpecs.gameState == SmashRoadsEvents.GameStateInfo.GameState.ENDED)
-			{
-				FocusOnCar();
-			}
-		};
+		SmashRoadsEvents.OnGameStateChanged += OnGameStateChanged;
+	}
+	void OnGameStateChanged(object sender, SmashRoadsEvents.GameStateChangeEventArgs e)
+	{
+		if(e.gameStateSpecs.gameState == SmashRoadsEvents.GameStateInfo.GameState.ENDED)
+		{
+			FocusOnCar();
+		}
 	}
 	void OnDestroy()
 	{
 		SmashRoadsEvents.OnCarHit -= OnCarHit;
+		SmashRoadsEvents.OnGameStateChanged -= OnGameStateChanged;
 	}
 	void OnCarHit(object sender,SmashRoadsEvents.CarHitEventArgs e)
 	{

@@ -90,8 +90,9 @@ public class SmashRoads_CarController : MonoBehaviour
 			/// Radially casts to all objects based on a given position
 			Collider[] surroundingVehicles = Physics.OverlapSphere(transform.position, 5, layerMask);
 			bool captured = false;
-			// The loop stops at the first police car found, so ENDED is raised only once.
-			for (int i = 0; i < surroundingVehicles.Length && !captured; i++)
+			// The loop stops at the first police car found, and runs only while the run is still
+			// going, so ENDED is raised only once.
+			for (int i = 0; GameManager.Instance.isGameStarted && i < surroundingVehicles.Length && !captured; i++)
 			{
 				if(surroundingVehicles[i].gameObject.CompareTag("Police"))
 				{

@@ -66,8 +66,10 @@ public class SoundManager : Singleton<SoundManager>
 		isAudioMuted = ! isAudioMuted;
 		background.volume =  isAudioMuted  ? 0 : 1;
 		btnClick.volume = isAudioMuted  ? 0 : 1;
+		carCrash.volume = isAudioMuted  ? 0 : 1;
 		collectCash.volume = isAudioMuted  ? 0 : 1;
 		gameEnd.volume = isAudioMuted  ? 0 : 1;
+		policeSiren.volume = isAudioMuted  ? 0 : 1;
 		popup.volume = isAudioMuted  ? 0 : 1;
 		waterSplash.volume = isAudioMuted  ? 0 : 1;
 	}

@@ -260,6 +260,10 @@ public class GameTests
 		Scenes.Run(1);
 		End();
 		Assert.Equal(2, PlayerPrefs.GetInt("HighScore"));
+		SmashRoads_CameraController cameraController = camera.GetComponent<SmashRoads_CameraController>();
+		Object.Destroy(camera.gameObject);
+		var handlers = (Delegate)typeof(SmashRoadsEvents).GetField("OnGameStateChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Assert.DoesNotContain(handlers.GetInvocationList(), handler => handler.Target == cameraController);
 	}
 
 	[Fact]
@@ -313,12 +317,12 @@ public class GameTests
 		sound.PlayPoliceSiren();
 		sound.OnCarCrashed();
 		Assert.True(sound.btnClick.isPlaying && sound.policeSiren.isPlaying && sound.carCrash.isPlaying);
-		sound.carCrash = null;
-		sound.OnCarCrashed();
 		sound.MuteAudio();
-		Assert.Equal((0, 0), (sound.background.volume, sound.waterSplash.volume));
+		Assert.Equal((0, 0, 0, 0), (sound.background.volume, sound.waterSplash.volume, sound.carCrash.volume, sound.policeSiren.volume));
 		sound.MuteAudio();
 		Assert.Equal((1, 1), (sound.background.volume, sound.waterSplash.volume));
+		sound.carCrash = null;
+		sound.OnCarCrashed();
 	}
 
 	[Fact]
@@ -329,7 +333,11 @@ public class GameTests
 		Console.SetOut(log);
 		new GameObject("Sample").AddComponent<RotateSample>().toFind2 = "files";
 		Engine.Tick(0.25f);
+		string logged = log.ToString().Trim();
+		new GameObject("Default").AddComponent<RotateSample>();
+		Engine.Tick(0.25f);
 		Console.SetOut(console);
-		Assert.Equal("/storage/emulated/0/Android/data/com.abc.abc/DCIM/Camera/", log.ToString().Trim());
+		Assert.Equal("/storage/emulated/0/Android/data/com.abc.abc/DCIM/Camera/", logged);
+		Assert.EndsWith("\n/storage/emulated/0/Android/data/com.abc.abc/files/screen_1080x1920_2017-05-25_12-09-41.pngDCIM/Camera/", log.ToString().Trim());
 	}
 }
