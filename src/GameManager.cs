@@ -257,7 +257,7 @@ public class GameManager : Singleton<GameManager>
         // currentCar.
         if(currentCar == null)
         {
-			GameObject actualCar = Instantiate(actualCarToBeInstantiated, vehicleInstantiationPosition, Quaternion.Euler(new Vector3(0, -90, 0))) as GameObject;
+			GameObject actualCar = Instantiate(actualCarToBeInstantiated, vehicleInstantiationPosition, Quaternion.Euler(new Vector3(0, -90, 0)));
 			// The controller's Awake runs inside AddComponent, which wires the UI buttons and sets
 			// the car accelerating straight away.
 			currentCar =  actualCar.AddComponent<SmashRoads_CarController>();

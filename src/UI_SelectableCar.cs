@@ -18,7 +18,7 @@ public class UI_SelectableCar : MonoBehaviour
     {
         priceText.text = (price == 0) ? "Free" : "$" + price.ToString();
 
-        GameObject myCarPrefab = Instantiate(actualCarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject myCarPrefab = Instantiate(actualCarPrefab, Vector3.zero, Quaternion.identity);
         myCarPrefab.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
         
         MeshRenderer body = myCarPrefab.transform.FindChild("Body").GetComponent<MeshRenderer>();
