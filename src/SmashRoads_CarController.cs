@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using SmashRoadEvents = SmashRoadsEvents;
 //   @Description: This class handles player car methods and control interactions such as directional controls
 public class SmashRoads_CarController : MonoBehaviour
 {
@@ -18,8 +17,8 @@ public class SmashRoads_CarController : MonoBehaviour
 	bool isCoroutineRunning;
 	void Awake()
 	{
-		SmashRoadEvents.OnCarHit += OnCarHitEvent;
-		SmashRoadEvents.OnGameStateChanged += OnGameStateChanged;
+		SmashRoadsEvents.OnCarHit += OnCarHitEvent;
+		SmashRoadsEvents.OnGameStateChanged += OnGameStateChanged;
 		// This needs a RACE_CONTROL panel with children named "Gas", "Brake", "Left" and "Right",
 		// plus an RCC_AIWaypointsContainer in the scene.
 		Transform go = UI_Manager.Instance.panels[Panel_Enums.PANEL.RACE_CONTROL].transform;
@@ -40,8 +39,8 @@ public class SmashRoads_CarController : MonoBehaviour
 	}
 	void OnDestroy()
 	{
-		SmashRoadEvents.OnCarHit -= OnCarHitEvent;
-		SmashRoadEvents.OnGameStateChanged -= OnGameStateChanged;
+		SmashRoadsEvents.OnCarHit -= OnCarHitEvent;
+		SmashRoadsEvents.OnGameStateChanged -= OnGameStateChanged;
 	}
 	void OnGameStateChanged(object sender, SmashRoadsEvents.GameStateChangeEventArgs e)
 	{
@@ -71,7 +70,7 @@ public class SmashRoads_CarController : MonoBehaviour
 			// Objects tagged "Rev" never count as a hit.
 			if(!col.gameObject.CompareTag("Rev"))
 			{
-				SmashRoadEvents.TriggerCarHit(null, new SmashRoadsEvents.CarHitEventArgs(new SmashRoadsEvents.CarHitInfo()));
+				SmashRoadsEvents.TriggerCarHit(null, new SmashRoadsEvents.CarHitEventArgs(new SmashRoadsEvents.CarHitInfo()));
 				if(col.gameObject.CompareTag("Police"))
 				{
 					StartCoroutine(CalculateTimer());
@@ -97,7 +96,7 @@ public class SmashRoads_CarController : MonoBehaviour
 				if(surroundingVehicles[i].gameObject.CompareTag("Police"))
 				{
 					captured = true;
-					SmashRoadEvents.TriggerGameStateChanged(null,
+					SmashRoadsEvents.TriggerGameStateChanged(null,
 							new SmashRoadsEvents.GameStateChangeEventArgs(
 								new SmashRoadsEvents.GameStateInfo(SmashRoadsEvents.GameStateInfo.GameState.ENDED, true)));
 					SoundManager.Instance.OnGameEnd();
