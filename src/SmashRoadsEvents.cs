@@ -101,13 +101,13 @@ public class SmashRoadsEvents : MonoBehaviour
 	public class ScoreEventArgs : EventArgs
 	{
 		/// <summary>
-		/// Despite its name, this field holds the ScoreInfo. GameManager passes one shared
-		/// instance, so its fields always reflect the latest score and cash.
+		/// GameManager passes one shared instance, so its fields always reflect the latest score
+		/// and cash.
 		/// </summary>
-		public ScoreInfo gameStateSpecs;
+		public ScoreInfo scoreSpecs;
 		public ScoreEventArgs(ScoreInfo info)
 		{
-			gameStateSpecs = info;
+			scoreSpecs = info;
 		}
 	}
 	/// <summary>

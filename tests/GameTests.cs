@@ -168,7 +168,7 @@ public class GameTests
 	public void Score_is_the_whole_seconds_survived_with_an_update_per_change()
 	{
 		var updates = new List<(int, int)>();
-		SmashRoadsEvents.OnScoreUpdated += (sender, e) => updates.Add((e.gameStateSpecs.score, e.gameStateSpecs.cash));
+		SmashRoadsEvents.OnScoreUpdated += (sender, e) => updates.Add((e.scoreSpecs.score, e.scoreSpecs.cash));
 		Play();
 		game.playerCash = 10;
 		Scenes.Run(2.5f);
