@@ -263,7 +263,7 @@ public class GameTests
 		SmashRoads_CameraController cameraController = camera.GetComponent<SmashRoads_CameraController>();
 		Object.Destroy(camera.gameObject);
 		var handlers = (Delegate)typeof(SmashRoadsEvents).GetField("OnGameStateChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		Assert.DoesNotContain(handlers.GetInvocationList(), handler => handler.Target == cameraController);
+		Assert.DoesNotContain(handlers.GetInvocationList(), handler => ReferenceEquals(handler.Target, cameraController));
 	}
 
 	[Fact]
