@@ -14,7 +14,7 @@ public class RotateSample : MonoBehaviour {
         if (endIndex < 0) endIndex = contentScreenTemp.Length;
 
         // The match itself is excluded.
-        string y = contentScreenTemp.Substring(startIndex, (endIndex - startIndex));
-        Debug.LogError(y + "DCIM/Camera/");
+        string contentBeforeToFind2 = contentScreenTemp.Substring(startIndex, (endIndex - startIndex));
+        Debug.LogError(contentBeforeToFind2 + "DCIM/Camera/");
     }
 }

@@ -21,11 +21,11 @@ public class SmashRoads_CarController : MonoBehaviour
 		SmashRoadsEvents.OnGameStateChanged += OnGameStateChanged;
 		// This needs a RACE_CONTROL panel with children named "Gas", "Brake", "Left" and "Right",
 		// plus an RCC_AIWaypointsContainer in the scene.
-		Transform go = UI_Manager.Instance.panels[Panel_Enums.PANEL.RACE_CONTROL].transform;
-		race = go.FindChild("Gas").GetComponent<RCC_UIController>();
-		brake = go.FindChild("Brake").GetComponent<RCC_UIController>();
-		left = go.FindChild("Left").GetComponent<RCC_UIController>();
-		right = go.FindChild("Right").GetComponent<RCC_UIController>();
+		Transform raceControlPanel = UI_Manager.Instance.panels[Panel_Enums.PANEL.RACE_CONTROL].transform;
+		race = raceControlPanel.FindChild("Gas").GetComponent<RCC_UIController>();
+		brake = raceControlPanel.FindChild("Brake").GetComponent<RCC_UIController>();
+		left = raceControlPanel.FindChild("Left").GetComponent<RCC_UIController>();
+		right = raceControlPanel.FindChild("Right").GetComponent<RCC_UIController>();
 		GetComponent<Rigidbody>().isKinematic = false;
 		GetComponent<RCC_CarControllerV3>().enabled = true;
 		race.pressing = true;

@@ -18,10 +18,10 @@ public class UI_SelectableCar : MonoBehaviour
     {
         priceText.text = (price == 0) ? "Free" : "$" + price.ToString();
 
-        GameObject myCarPrefab = Instantiate(actualCarPrefab, Vector3.zero, Quaternion.identity);
-        myCarPrefab.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
+        GameObject myCar = Instantiate(actualCarPrefab, Vector3.zero, Quaternion.identity);
+        myCar.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
         
-        MeshRenderer body = myCarPrefab.transform.FindChild("Body").GetComponent<MeshRenderer>();
+        MeshRenderer body = myCar.transform.FindChild("Body").GetComponent<MeshRenderer>();
         Vector3 carScaleVector = transform.localScale;
         // Width comes from world bounds before rescaling. Exactly 8 or exactly 13 fits neither
         // bucket and gets the /2 scale.
@@ -30,7 +30,7 @@ public class UI_SelectableCar : MonoBehaviour
         if (smallCar)   { carScaleVector /= 3f; }
         if (largeCar)   { carLocalPosition.x = 0.5f;    carScaleVector /= 4f; }
         if (!largeCar && !smallCar)  { carScaleVector /= 2f; }
-        myCarPrefab.transform.localScale = carScaleVector;
+        myCar.transform.localScale = carScaleVector;
 
 
         // Spinning this empty parent turns the car about the entry's centre while the car keeps
@@ -40,8 +40,8 @@ public class UI_SelectableCar : MonoBehaviour
         myGo.transform.localPosition = Vector3.zero;
         myParent = myGo.transform;
 
-        myCarPrefab.transform.parent = myGo.transform;
-        myCarPrefab.transform.localPosition = carLocalPosition;
+        myCar.transform.parent = myGo.transform;
+        myCar.transform.localPosition = carLocalPosition;
         btnSelectCarButton = GetComponent<Button>();
         btnSelectCarButton.onClick.AddListener(OnBtnSelectCarClicked);
 	}
