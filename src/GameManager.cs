@@ -186,8 +186,8 @@ public class GameManager : Singleton<GameManager>
 	{
 		currentGamescoreEvArgs = new SmashRoadsEvents.ScoreEventArgs(currentGamescoreInfo);
 		// Every time "GamePlay" finishes loading, the fade-in and main menu sequence runs.
-		SceneManager.sceneLoaded += (Scene arg0, LoadSceneMode arg1) => {
-			if(arg0.name.Equals("GamePlay"))
+		SceneManager.sceneLoaded += (Scene scene, LoadSceneMode mode) => {
+			if(scene.name.Equals("GamePlay"))
 			{
 				StartCoroutine(FadeOutAndLoadGameForFirstTime());
 			}
