@@ -341,8 +341,7 @@ public class GameManager : Singleton<GameManager>
 		{
 			// Scenes are loaded additively and one after another. "GamePlay" becomes the active
 			// scene once it has loaded, so objects created afterwards land in it.
-			AsyncOperation scene = SceneManager.LoadSceneAsync(scenesName[i], LoadSceneMode.Additive);
-			yield return scene;
+			yield return SceneManager.LoadSceneAsync(scenesName[i], LoadSceneMode.Additive);
 			if(scenesName[i].Equals("GamePlay"))
 			{
 				SceneManager.SetActiveScene(SceneManager.GetSceneByName("GamePlay"));
@@ -355,8 +354,7 @@ public class GameManager : Singleton<GameManager>
 	/// <returns>The game scene.</returns>
 	IEnumerator LoadGameScene()
 	{
-		AsyncOperation scene = SceneManager.LoadSceneAsync("Main");
-		yield return scene;
+		yield return SceneManager.LoadSceneAsync("Main");
 	}
 	#endregion
 }
