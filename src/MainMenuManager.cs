@@ -12,8 +12,8 @@ public class MainMenuManager : MonoBehaviour
 		// per application run.
 		if(isFirstTime)
 		{
-			Object sm = Object.Instantiate(Resources.Load("PersistentSingletons"));
-			DontDestroyOnLoad(sm);
+			Object persistentSingletons = Object.Instantiate(Resources.Load("PersistentSingletons"));
+			DontDestroyOnLoad(persistentSingletons);
 			isFirstTime = false;
 		}
 	}
