@@ -40,8 +40,8 @@ public class SmashRoads_CameraController : MonoBehaviour
 	}
 	void Completed()
 	{
-		// After a 0.5 s pause, the size eases back over 0.5 s, so the whole zoom takes about 1.5
-		// s.
+		// After a 0.5 s pause, the size eases back over 0.5 s, so the whole zoom takes about
+		// 1.5 s.
 		iTween.ValueTo(gameObject, iTween.Hash("from", myCamera.orthographicSize, "to", cameraStartingOrthographicSize, "delay", 0.5f,"onupdate", "ChangeValue", "onupdatetarget", gameObject, "time", 0.5f));
 	}
 }
